@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace RtosSystemConfigurationService.Restore
+{
+    /// <summary>
+    /// \brief RegistryEntries is a List of IRegistryEntry entries
+    /// </summary>
+    class RegistryEntries : List<IRegistryEntry>
+    {
+    }
+}
