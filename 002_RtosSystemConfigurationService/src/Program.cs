@@ -13,9 +13,9 @@ namespace RtosSystemConfigurationService
             HostFactory.Run(x =>
             {
                 x.Service<RtosSystemConfigurationService>();
-                // If the service stops unexpectedly, Topshelf restarts it after ten seconds, which
+                // If the service stops unexpectedly, Topshelf restarts it after one minute, which
                 // runs the check and restore pass again.
-                x.EnableServiceRecovery(r => r.RestartService(TimeSpan.FromSeconds(10.0)));
+                x.EnableServiceRecovery(r => r.RestartService(1));
                 x.SetServiceName("RtosSystemConfigurationService");
                 x.StartAutomatically();
             });

@@ -112,7 +112,7 @@ namespace RtosSystemConfigurationService.Restore
 
             // Expects lines of the form "name value", for example "numproc 3" splits into
             // ["numproc","3"]. A line with no value would make seglist[1] throw.
-            var seglist = matchline.Split(" ", StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            var seglist = matchline.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
             LoggingService.LogExtended($"[INFO] matchline: {matchline} [split]: i0: {seglist[0]}, i1: {seglist[1]}");
 
@@ -146,7 +146,7 @@ namespace RtosSystemConfigurationService.Restore
                     _rebootService.RebootNeeded = true;
                     LoggingService.Log($"[SUCCESS] " + logMsg);
                     return true;
-                case ExecResult.Success:
+                case ExecResult.Ok:
                     LoggingService.Log($"[SUCCESS] " + logMsg);
                     return true;
                 default:
