@@ -102,9 +102,8 @@ namespace RtosSystemConfigurationService.Restore
 
             var lines = output.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
-            // This is a prefix match, so a property that is a prefix of another can match the
-            // wrong line.
-            var matchline = lines.FirstOrDefault(line => line.StartsWith(setting.Property, StringComparison.OrdinalIgnoreCase));
+            // The property is the first word of its line, so "nx" does not match "nxoptions".
+            var matchline = lines.FirstOrDefault(line => line.StartsWith(setting.Property + " ", StringComparison.OrdinalIgnoreCase));
             if (string.IsNullOrEmpty(matchline))
             {
                 return setting.MustExist;
