@@ -11,6 +11,7 @@ namespace RtosSystemConfigurationService.Tests
         {
             Assert.Equal(@"Workspace\RteConfig.cfg", ConfigurationService.Instance.RteConfigFilePath);
             Assert.Equal(2, LoadSettings(("CpuCountWin", "2")).CpuCountWin);
+            FromOtherFolder(() => Assert.Equal(4, LoadSettings(("CpuCountWin", "4")).CpuCountWin));
         }
 
         [Theory]

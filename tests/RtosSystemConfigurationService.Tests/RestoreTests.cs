@@ -66,6 +66,10 @@ namespace RtosSystemConfigurationService.Tests
 
             Assert.True(Module("RtosDevices").DoRestore());
             Assert.Equal(new[] { @"PCI\VEN_1", @"PCI\VEN_2 X" }, Lines(DeviceList));
+
+            File.WriteAllText(DeviceList, "OLD\n");
+            FromOtherFolder(() => Assert.True(Module("RtosDevices").DoRestore()));
+            Assert.Equal(new[] { @"PCI\VEN_1", @"PCI\VEN_2 X" }, Lines(DeviceList));
         }
 
         [Fact]

@@ -55,7 +55,7 @@ namespace RtosSystemConfigurationService.Tests
         /// </summary>
         protected static IConfigurationService LoadSettings(params (string Key, string Value)[] changes)
         {
-            var doc = XDocument.Load("RtosSystemConfigurationService.xml");
+            var doc = XDocument.Load(Path.Combine(OutputFolder, "RtosSystemConfigurationService.xml"));
             foreach (var (key, value) in changes)
             {
                 var setting = doc.Descendants("Setting").Single(s => s.Attribute("Key")!.Value == key);
@@ -65,9 +65,28 @@ namespace RtosSystemConfigurationService.Tests
                     setting.SetAttributeValue("Value", value);
             }
 
-            doc.Save("TestSettings.xml");
+            doc.Save(Path.Combine(OutputFolder, "TestSettings.xml"));
             var load = typeof(ConfigurationService).GetMethod("LoadConfigurationFromFile", BindingFlags.NonPublic | BindingFlags.Static);
             return (IConfigurationService)load!.Invoke(null, new object[] { "TestSettings.xml" });
+        }
+
+        /// <summary>
+        /// Runs the action in an empty current directory, as a Windows service starts in the system
+        /// folder and not in its own.
+        /// </summary>
+        protected static void FromOtherFolder(Action action)
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            Environment.CurrentDirectory = folder;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Environment.CurrentDirectory = OutputFolder;
+                Directory.Delete(folder, true);
+            }
         }
 
         private static string FindStubs(string folder)

@@ -62,10 +62,9 @@ namespace RtosSystemConfigurationService.Helper
 
         private static IConfigurationService LoadConfigurationFromFile( string filename)
         {
-            if (File.Exists(filename))
+            var fullName = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)??".\\", filename);
+            if (File.Exists(fullName))
             {
-                var fullName = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)??".\\", filename);
-
                 try
                 {
                     var doc = XDocument.Load(fullName);

@@ -47,12 +47,11 @@ namespace RtosSystemConfigurationService.Restore
         /// </summary>
         protected virtual bool LoadFile(string filename)
         {
-            // The existence check uses the current directory, but loading uses the assembly
-            // directory. The two match only when the service runs from its own folder.
-            if (File.Exists(filename))
+            // A relative name is looked up and loaded in the assembly directory, whatever the
+            // current directory is.
+            var fullName = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)??".\\", filename);
+            if (File.Exists(fullName))
             {
-                var fullName = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)??".\\", filename);
-
                 try
                 {
                     var doc = XDocument.Load(fullName);
