@@ -97,13 +97,19 @@ namespace RtosSystemConfigurationService.Tests
         [Fact]
         public void DifferingBootSettingsAreSet()
         {
-            File.WriteAllText(BcdStore, "{current} numproc 5\n{current} hypervisorlaunchtype Auto\n");
-            File.WriteAllText(ConfigurationService.Instance.BcdSettingsFilename,
-                @"<BcdEntries><BcdEntry Store=""Current"" Property=""hypervisorlaunchtype"" Value=""Off"" MustExist=""false""/></BcdEntries>");
+            File.WriteAllText(BcdStore, "{current} numproc 5\n{current} hypervisorlaunchtype Auto\n{current} description RTOS and Windows\n");
+            File.WriteAllText(ConfigurationService.Instance.BcdSettingsFilename, @"<BcdEntries>
+  <BcdEntry Store=""Current"" Property=""hypervisorlaunchtype"" Value=""Off"" MustExist=""false""/>
+  <BcdEntry Store=""Current"" Property=""description"" Value=""RTOS and Windows"" MustExist=""true""/>
+</BcdEntries>");
 
             Assert.True(Module("BcdEdit").DoRestore());
-            Assert.Equal(new[] { "{current} numproc 3", "{current} hypervisorlaunchtype Off" }, Lines(BcdStore));
+            Assert.Equal(new[] { "{current} description RTOS and Windows", "{current} numproc 3", "{current} hypervisorlaunchtype Off" }, Lines(BcdStore));
             Assert.True(RebootService.Instance.RebootNeeded);
+
+            RebootService.Instance.RebootNeeded = false;
+            Assert.True(Module("BcdEdit").DoRestore());
+            Assert.False(RebootService.Instance.RebootNeeded);
         }
 
         [Theory]

@@ -110,8 +110,9 @@ namespace RtosSystemConfigurationService.Restore
             }
 
             // Expects lines of the form "name value", for example "numproc 3" splits into
-            // ["numproc","3"]. A line with no value would make seglist[1] throw.
-            var seglist = matchline.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            // ["numproc","3"]; a value with spaces stays whole, "description Windows 10" gives
+            // ["description","Windows 10"]. A line with no value would make seglist[1] throw.
+            var seglist = matchline.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 
             LoggingService.LogExtended($"[INFO] matchline: {matchline} [split]: i0: {seglist[0]}, i1: {seglist[1]}");
 
