@@ -37,7 +37,7 @@ namespace RtosSystemConfigurationService.Restore
                 XDocument xDoc;
                 // The stream is closed before processing begins, and LoadFile catches nothing, so
                 // a parse error from XDocument.Load goes up to the caller.
-                using (var s = File.Open(filename, FileMode.Open))
+                using (var s = File.OpenRead(filename))
                 {
                     xDoc = XDocument.Load(s);
                 }
