@@ -52,11 +52,11 @@ namespace RtosSystemConfigurationService
             LoggingService.Log("===========================================================");
 
             var systemEnvironment = new SystemCheckEnvironment();
-            var systemCheckFinished = systemEnvironment.DoCheck();
+            var stepSucceeded = systemEnvironment.DoCheck();
 
-            if (!systemCheckFinished)
+            if (!stepSucceeded)
             {
-                success = systemCheckFinished;
+                success = stepSucceeded;
                 LoggingService.Log("[FAILED] ++++ Module SystemCheckEnvironment! ++++");
             }
 
@@ -66,10 +66,10 @@ namespace RtosSystemConfigurationService
             // changes what RestoreMemCfg writes.
             foreach (var restoreBase in _restoreEntries)
             {
-                systemCheckFinished = restoreBase.DoRestore();
-                if (!systemCheckFinished)
+                stepSucceeded = restoreBase.DoRestore();
+                if (!stepSucceeded)
                 {
-                    success = systemCheckFinished;
+                    success = stepSucceeded;
                     LoggingService.Log($"[FAILED] ++++ Module {restoreBase.InstanceClassName}! ++++");
                 }
 
