@@ -144,13 +144,13 @@ namespace RtosSystemConfigurationService.Restore
                     // ExecBcdEdit returns RebootReq on every successful /set, so any applied boot
                     // change requests a reboot.
                     _rebootService.RebootNeeded = true;
-                    LoggingService.Log($"[SUCCESS] " + logMsg);
+                    LoggingService.Log("[SUCCESS] " + logMsg);
                     return true;
                 case ExecResult.Ok:
-                    LoggingService.Log($"[SUCCESS] " + logMsg);
+                    LoggingService.Log("[SUCCESS] " + logMsg);
                     return true;
                 default:
-                    LoggingService.Log($"[FAILED] " + logMsg);
+                    LoggingService.Log("[FAILED] " + logMsg);
                     return false;
             }
         }
