@@ -3,13 +3,11 @@
  * results into one flag. It then passes that flag on to the shared reboot service. A failing step
  * does not stop the later steps, so each step still gets its chance to apply its settings.
  */
+using RtosSystemConfigurationService.Helper;
 using RtosSystemConfigurationService.Restore;
 
 namespace RtosSystemConfigurationService
 {
-    using IConfigurationService = global::RtosSystemConfigurationService.Helper.IConfigurationService;
-    using RebootService = global::RtosSystemConfigurationService.Helper.RebootService;
-    using ConfigurationService = global::RtosSystemConfigurationService.Helper.ConfigurationService;
     public partial class RestoreManager : IRestoreManager
     {
         public static IRestoreManager Instance => instance.Value;

@@ -10,7 +10,6 @@ using RtosSystemConfigurationService.Helper;
 
 namespace RtosSystemConfigurationService.Restore
 {
-    using IConfigurationService = global::RtosSystemConfigurationService.Helper.IConfigurationService;
     internal class DeviceParameterEntry : IDeviceParameterEntry
     {
         public string Parameter { get; set; }

@@ -10,8 +10,6 @@ using RtosSystemConfigurationService.Helper;
 
 namespace RtosSystemConfigurationService.SystemCheck
 {
-    using IConfigurationService = global::RtosSystemConfigurationService.Helper.IConfigurationService;
-    using ConfigurationService = global::RtosSystemConfigurationService.Helper.ConfigurationService;
     internal partial class SystemCheckEnvironment
     {
         /// <summary>
