@@ -8,7 +8,6 @@ using System;
 using System.Threading.Tasks;
 using CliWrap;
 using CliWrap.Buffered;
-using RtosSystemConfigurationService;
 
 namespace RtosSystemConfigurationService.Helper
 {
@@ -33,7 +32,7 @@ namespace RtosSystemConfigurationService.Helper
             // For example, args "" gives " -nosleep -nowait", and args " -x" gives " -nosleep
             // -nowait -x".
             var finalArgs = DefaultUploaderArgs + args;
-            var cliWrap = CliWrap.Cli
+            var cliWrap = Cli
                 .Wrap(ConfigurationService.Instance.RtosUploadExe)
                 .WithArguments(finalArgs);
             return ConvertCliWrapResult(cliWrap);
@@ -41,7 +40,7 @@ namespace RtosSystemConfigurationService.Helper
 
         public int ExecShutdownExe(string args)
         {
-            var cliWrap = CliWrap.Cli
+            var cliWrap = Cli
                 .Wrap("shutdown.exe")
                 .WithArguments(args);
             return ConvertCliWrapResult(cliWrap);
@@ -51,7 +50,7 @@ namespace RtosSystemConfigurationService.Helper
         {
             async Task<BufferedCommandResult> CallBcdEdit(string args)
             {
-                var cliWrap = CliWrap.Cli
+                var cliWrap = Cli
                     .Wrap(ConfigurationService.Instance.BcdEditExe)
                     .WithArguments(args);
                 return await ExecCliCommandResult(cliWrap);
@@ -63,15 +62,14 @@ namespace RtosSystemConfigurationService.Helper
             // .Result blocks until bcdedit finishes, and it rethrows any failure wrapped in an
             // AggregateException.
             var cliResult = CallBcdEdit(args).Result;
-            var execResult = ExtractExecResult(cliResult);
-            return execResult;
+            return ExtractExecResult(cliResult);
         }
 
         public string ExecBcdEditEnum(string store)
         {
-            async Task<CliWrap.Buffered.BufferedCommandResult> CallBcdEdit(string args)
+            async Task<BufferedCommandResult> CallBcdEdit(string args)
             {
-                var cliWrap = CliWrap.Cli.Wrap(ConfigurationService.Instance.BcdEditExe).WithArguments(args);
+                var cliWrap = Cli.Wrap(ConfigurationService.Instance.BcdEditExe).WithArguments(args);
                 return await ExecCliCommandResult(cliWrap);
             };
             // Unlike the set call, the store argument is always passed here, so a null store gives

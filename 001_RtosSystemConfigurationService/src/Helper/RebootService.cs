@@ -69,8 +69,7 @@ namespace RtosSystemConfigurationService.Helper
         /// </summary>
         private void PrepareOutcome(IConfigurationService configurationService, bool success)
         {
-            var rebootCounter = _retryCount;
-            LogService.Info($"PrepareOutcome {(success ? "successful" : "failed")}, required reboots {rebootCounter}");
+            LogService.Info($"PrepareOutcome {(success ? "successful" : "failed")}, required reboots {_retryCount}");
         }
     }
 }

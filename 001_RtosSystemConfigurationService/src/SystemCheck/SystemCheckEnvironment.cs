@@ -4,7 +4,6 @@
  * flag lives in a singleton shared with the restore steps, so this check reads and writes the same
  * flag they do.
  */
-using System;
 using System.IO;
 using RtosSystemConfigurationService.Helper;
 
@@ -23,9 +22,6 @@ namespace RtosSystemConfigurationService.SystemCheck
         {
             var args = GetArgs();
 
-            // ExecUploader puts " -nosleep -nowait" in front of these arguments before it runs the
-            // tool.
-            Func<string, int> ExecUploader = ExecuteService.Instance.ExecUploader;
             RebootService.Instance.RebootNeeded = false;
             if (RebootService.Instance.RebootNeeded)
             {
@@ -35,12 +31,13 @@ namespace RtosSystemConfigurationService.SystemCheck
             }
             else
             {
-                var ret = ExecUploader(args);
+                // ExecUploader puts " -nosleep -nowait" in front of these arguments before it runs
+                // the tool.
+                var ret = ExecuteService.Instance.ExecUploader(args);
                 // Returns true only for code 0; the reboot-request code also sets RebootNeeded on
                 // the shared reboot service, which the next call then reads.
                 var success = RteErrorService.Instance.CheckRteRetValue(ret, "Upload RtosConfiguration", RebootService.Instance);
-                var configurationService = ConfigurationService.Instance;
-                RebootService.Instance.HandleRebootRequest(configurationService, success);
+                RebootService.Instance.HandleRebootRequest(ConfigurationService.Instance, success);
             }
             // DoCheck returns false on both paths, whatever the uploader reports.
             return false;
